@@ -1,0 +1,9 @@
+namespace Brimerel.MIP.Platform.Domain
+{
+    public enum Activity
+    {
+        None,
+        ReadSettings,
+        WriteSettings
+    }
+}

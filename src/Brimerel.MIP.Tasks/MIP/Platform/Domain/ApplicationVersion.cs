@@ -1,0 +1,8 @@
+namespace Brimerel.MIP.Platform.Domain
+{
+    public enum ApplicationVersion
+    {
+        InstrumentSettings42,
+        TrialNoAuthentication
+    }
+}

@@ -1,0 +1,6 @@
+namespace Brimerel.MIP.Platform.Domain
+{
+    public abstract class Entity
+    {
+    }
+}

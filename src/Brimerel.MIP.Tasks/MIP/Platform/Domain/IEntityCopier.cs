@@ -1,0 +1,7 @@
+namespace Brimerel.MIP.Platform.Domain
+{
+    public interface IEntityCopier
+    {
+        Entity Copy(Entity entity);
+    }
+}

@@ -1,0 +1,11 @@
+namespace Brimerel.MIP.Platform.Domain
+{
+    using System;
+
+    public interface IEventPublisher
+    {
+        IObservable<TEvent> GetEvent<TEvent>() where TEvent : IEventPublisherEvent;
+
+        void Publish<TEvent>(TEvent sampleEvent) where TEvent : IEventPublisherEvent;
+    }
+}

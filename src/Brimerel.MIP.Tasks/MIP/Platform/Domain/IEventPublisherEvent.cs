@@ -1,0 +1,6 @@
+namespace Brimerel.MIP.Platform.Domain
+{
+    public interface IEventPublisherEvent
+    {
+    }
+}
