@@ -65,7 +65,7 @@ namespace Brimerel.MIP.Platform.SharedComponents.Tests
         [Theory]
         [InlineData(typeof(DictionaryCache))]
         [InlineData(typeof(MemCache))]
-        public void ClearRemovesOneKey(Type type)
+        public void ClearRemovesOneKeyAndClearAllEvery(Type type)
         {
             var cache = Create(type, new Copier());
             cache.Set(type.Name + "-a", "first");
@@ -75,6 +75,9 @@ namespace Brimerel.MIP.Platform.SharedComponents.Tests
             cache.Clear(type.Name + "-a");
             Assert.False(cache.HasKey(type.Name + "-a"));
             Assert.True(cache.HasKey(type.Name + "-b"));
+            cache.ClearAll();
+            Assert.False(cache.HasKey(type.Name + "-b"));
+            Assert.Empty(cache.GetAll());
         }
 
         [Fact]

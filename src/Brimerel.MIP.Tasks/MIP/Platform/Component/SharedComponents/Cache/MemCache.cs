@@ -73,6 +73,10 @@ namespace Brimerel.MIP.Platform.SharedComponents.Cache
 
         public override void ClearAll()
         {
+            foreach (var item in this.Cache.ToList())
+            {
+                this.Cache.Remove(item.Key);
+            }
         }
 
         public override IEnumerable<KeyValuePair<string, object>> GetAll(bool clone = true)
