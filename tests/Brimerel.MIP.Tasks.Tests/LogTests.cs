@@ -2,6 +2,7 @@ namespace Brimerel.MIP.Platform.SharedComponents.Tests
 {
     using System;
     using System.Collections.Generic;
+    using System.Diagnostics;
     using System.Linq;
     using Brimerel.MIP.Platform.Domain;
     using log4net;
@@ -11,6 +12,15 @@ namespace Brimerel.MIP.Platform.SharedComponents.Tests
 
     public class LogTests
     {
+        private class TextListener : TraceListener
+        {
+            public string Text { get; private set; } = string.Empty;
+
+            public override void Write(string message) => Text += message;
+
+            public override void WriteLine(string message) => Text += message + "\n";
+        }
+
         [Fact]
         public void WriteHandsEntryToActionsUntilCleared()
         {
@@ -46,6 +56,26 @@ namespace Brimerel.MIP.Platform.SharedComponents.Tests
                 ("Instrument", "INFO", "measured")
             }, events);
             Assert.Equal("/var/log/mip", log.GetLogPath());
+        }
+
+        [Fact]
+        public void WriteToDebugWritesMessageAndException()
+        {
+            var listener = new TextListener();
+            Trace.Listeners.Add(listener);
+            try
+            {
+                var log = new Log();
+                log.AddLoggingAction(log.WriteToDebug);
+
+                log.Write(LogLevel.Error, "x", new InvalidOperationException("y"));
+
+                Assert.Contains("x | System.InvalidOperationException : y", listener.Text);
+            }
+            finally
+            {
+                Trace.Listeners.Remove(listener);
+            }
         }
     }
 }

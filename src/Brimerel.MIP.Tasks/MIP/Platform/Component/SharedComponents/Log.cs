@@ -50,6 +50,7 @@ namespace Brimerel.MIP.Platform.SharedComponents
         }
 
         private void WriteToOutput(LogInfo logInfo){
+            System.Diagnostics.Debug.WriteLine(string.Format("{0}: {1}{2}", logInfo.LogLevel, logInfo.Message, GetExceptionString(logInfo.Exception)));
         }
 
         private void Log4NetWrite(LogInfo logInfo)
