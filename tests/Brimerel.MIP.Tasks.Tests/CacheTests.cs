@@ -84,10 +84,13 @@ namespace Brimerel.MIP.Platform.SharedComponents.Tests
         public void NoCacheKeepsValuesUntilCleared()
         {
             var cache = new NoCache(new Copier());
+            Assert.False(cache.HasKey("a"));
             cache.Set("a", 1);
+            cache.Set("a", 2);
 
+            Assert.True(cache.HasKey("a"));
             Assert.True(cache.Get("a", out int a));
-            Assert.Equal(1, a);
+            Assert.Equal(2, a);
             cache.Clear("a");
             Assert.False(cache.Get("a", out a));
         }

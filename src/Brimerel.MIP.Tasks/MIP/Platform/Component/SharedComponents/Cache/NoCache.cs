@@ -27,7 +27,7 @@ namespace Brimerel.MIP.Platform.SharedComponents.Cache
 
         public override void Set<T>(string key, T value, int duration, bool clone = true)
         {
-            this.Cache.Add(key, value);
+            this.Cache[key] = value;
         }
 
         public override void Clear(string key)
@@ -74,7 +74,7 @@ namespace Brimerel.MIP.Platform.SharedComponents.Cache
 
         public override bool HasKey(string key)
         {
-            return true;
+            return this.Cache.ContainsKey(key);
         }
 
         protected override Dictionary<string, object> InitCache()
