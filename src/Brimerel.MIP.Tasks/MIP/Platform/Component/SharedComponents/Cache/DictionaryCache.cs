@@ -98,12 +98,12 @@ namespace Brimerel.MIP.Platform.SharedComponents.Cache
 
         protected override ConcurrentDictionary<string, Lazy<object>> InitCache()
         {
-            return SingletonWrapeer.Instance;
+            return SingletonWrapper.Instance;
         }
 
-        protected class SingletonWrapeer
+        protected class SingletonWrapper
         {
-            private SingletonWrapeer()
+            private SingletonWrapper()
             {
             }
 

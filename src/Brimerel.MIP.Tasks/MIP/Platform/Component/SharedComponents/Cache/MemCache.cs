@@ -104,12 +104,12 @@ namespace Brimerel.MIP.Platform.SharedComponents.Cache
 
         protected override MemoryCache InitCache()
         {
-            return SingletonWrapeer.Instance;
+            return SingletonWrapper.Instance;
         }
 
-        protected class SingletonWrapeer
+        protected class SingletonWrapper
         {
-            private SingletonWrapeer()
+            private SingletonWrapper()
             {
             }
 
