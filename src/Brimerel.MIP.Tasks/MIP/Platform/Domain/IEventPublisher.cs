@@ -6,6 +6,6 @@ namespace Brimerel.MIP.Platform.Domain
     {
         IObservable<TEvent> GetEvent<TEvent>() where TEvent : IEventPublisherEvent;
 
-        void Publish<TEvent>(TEvent sampleEvent) where TEvent : IEventPublisherEvent;
+        void Publish<TEvent>(TEvent eventToPublish) where TEvent : IEventPublisherEvent;
     }
 }

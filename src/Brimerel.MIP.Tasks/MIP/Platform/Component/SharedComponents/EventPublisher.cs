@@ -13,11 +13,11 @@ namespace Brimerel.MIP.Platform.SharedComponents
         return ((ISubject<TEvent>)this.subjects.GetOrAdd(typeof(TEvent), t => new Subject<TEvent>())).AsObservable();
       }
 
-      public void Publish<TEvent>(TEvent sampleEvent) where TEvent : IEventPublisherEvent
+      public void Publish<TEvent>(TEvent eventToPublish) where TEvent : IEventPublisherEvent
       {
         if (this.subjects.TryGetValue(typeof(TEvent), out var o))
         {
-          ((ISubject<TEvent>)o).OnNext(sampleEvent);
+          ((ISubject<TEvent>)o).OnNext(eventToPublish);
         }
       }
     }
