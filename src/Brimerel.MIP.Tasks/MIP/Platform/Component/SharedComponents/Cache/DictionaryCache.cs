@@ -27,7 +27,7 @@ namespace Brimerel.MIP.Platform.SharedComponents.Cache
                     return false;
                 }
                 value = (T)this.Cache[key].Value;
-                value = clone ? this.GetCopy<T>(value) : (T)this.Cache[key].Value;
+                value = clone ? this.GetCopy<T>(value) : value;
             }
             catch
             {
@@ -58,7 +58,7 @@ namespace Brimerel.MIP.Platform.SharedComponents.Cache
             T cacheItem = clone ? this.GetCopy<T>(value) : value;
             Cache.AddOrUpdate(key,
                new Lazy<object>(() => cacheItem),
-               (k, l) => l = new Lazy<object>(() => cacheItem));
+               (k, l) => new Lazy<object>(() => cacheItem));
             //Not currently invalidating cache entries based on cacheDuration parameter
         }
 
