@@ -18,7 +18,7 @@ namespace Brimerel.MIP.Platform.SharedComponents
 
         public ApplicationVersion ApplicationVersion => _applicationVersion;
 
-        public static bool RequireRightsFor(User user, params Brimerel.MIP.Platform.Domain.Activity[] activities) {
+        public static bool RequireRightsFor(User user, params Activity[] activities) {
             var authorization = new MIPAuthorization(ApplicationVersion.InstrumentSettings42);
             return authorization.HasRightsForAll(user, activities);
         }
@@ -65,13 +65,13 @@ namespace Brimerel.MIP.Platform.SharedComponents
           return this._checkAll(userActivities, activities);
         }
 
-        private bool HasRights(User user, IEnumerable<Brimerel.MIP.Platform.Domain.Activity> checkFor, Func<IEnumerable<Brimerel.MIP.Platform.Domain.Activity>, IEnumerable<Brimerel.MIP.Platform.Domain.Activity>, bool> check)
+        private bool HasRights(User user, IEnumerable<Activity> checkFor, Func<IEnumerable<Activity>, IEnumerable<Activity>, bool> check)
         {
             var userActivities = user.GetAllRights();
             return check(userActivities, checkFor);
         }
 
-        private bool AllMustMatch(IEnumerable<Activity> userActivities, IEnumerable<Brimerel.MIP.Platform.Domain.Activity> checkFor)
+        private bool AllMustMatch(IEnumerable<Activity> userActivities, IEnumerable<Activity> checkFor)
         {
             foreach (var item in checkFor)
             {
@@ -84,7 +84,7 @@ namespace Brimerel.MIP.Platform.SharedComponents
             return true;
         }
 
-        private bool OneMustMatch(IEnumerable<Brimerel.MIP.Platform.Domain.Activity> userActivities, IEnumerable<Brimerel.MIP.Platform.Domain.Activity> checkFor)
+        private bool OneMustMatch(IEnumerable<Activity> userActivities, IEnumerable<Activity> checkFor)
         {
             foreach (var item in checkFor)
             {
@@ -97,25 +97,25 @@ namespace Brimerel.MIP.Platform.SharedComponents
             return false;
         }
 
-        private bool AcceptAll(IEnumerable<Brimerel.MIP.Platform.Domain.Activity> userActivities, IEnumerable<Brimerel.MIP.Platform.Domain.Activity> checkFor)
+        private bool AcceptAll(IEnumerable<Activity> userActivities, IEnumerable<Activity> checkFor)
             {
                 return true;
             }
 
-        private bool TrialNoAuthenticationAllMustMatch(IEnumerable<Brimerel.MIP.Platform.Domain.Activity> userActivities, IEnumerable<Brimerel.MIP.Platform.Domain.Activity> checkFor) {
-            return checkFor.Count() == 1 && checkFor.Contains(Brimerel.MIP.Platform.Domain.Activity.None);
+        private bool TrialNoAuthenticationAllMustMatch(IEnumerable<Activity> userActivities, IEnumerable<Activity> checkFor) {
+            return checkFor.Count() == 1 && checkFor.Contains(Activity.None);
         }
 
-        private bool TrialNoAuthenticationOneMustMatch(IEnumerable<Brimerel.MIP.Platform.Domain.Activity> userActivities, IEnumerable<Brimerel.MIP.Platform.Domain.Activity> checkFor) {
-            return checkFor.Contains(Brimerel.MIP.Platform.Domain.Activity.None);
+        private bool TrialNoAuthenticationOneMustMatch(IEnumerable<Activity> userActivities, IEnumerable<Activity> checkFor) {
+            return checkFor.Contains(Activity.None);
         }
 
-        private bool AllMustMatchTrial(IEnumerable<Brimerel.MIP.Platform.Domain.Activity> userActivities, IEnumerable<Brimerel.MIP.Platform.Domain.Activity> checkFor) {
-            return checkFor.Count() == 1 && userActivities.Contains(Brimerel.MIP.Platform.Domain.Activity.None) && checkFor.Contains(Brimerel.MIP.Platform.Domain.Activity.None);
+        private bool AllMustMatchTrial(IEnumerable<Activity> userActivities, IEnumerable<Activity> checkFor) {
+            return checkFor.Count() == 1 && userActivities.Contains(Activity.None) && checkFor.Contains(Activity.None);
         }
 
-        private bool OneMustMatchTrial(IEnumerable<Brimerel.MIP.Platform.Domain.Activity> userActivities, IEnumerable<Brimerel.MIP.Platform.Domain.Activity> checkFor) {
-            return userActivities.Contains(Brimerel.MIP.Platform.Domain.Activity.None) && checkFor.Contains(Brimerel.MIP.Platform.Domain.Activity.None);
+        private bool OneMustMatchTrial(IEnumerable<Activity> userActivities, IEnumerable<Activity> checkFor) {
+            return userActivities.Contains(Activity.None) && checkFor.Contains(Activity.None);
         }
 
         private void SetCheckMethods(bool authenticationEnabled){
@@ -129,8 +129,8 @@ namespace Brimerel.MIP.Platform.SharedComponents
                 _checkAll = AcceptAll;
             }
         }
-        private Func<IEnumerable<Brimerel.MIP.Platform.Domain.Activity>, IEnumerable<Brimerel.MIP.Platform.Domain.Activity>, bool> _checkAny;
-        private Func<IEnumerable<Brimerel.MIP.Platform.Domain.Activity>, IEnumerable<Brimerel.MIP.Platform.Domain.Activity>, bool> _checkAll;
+        private Func<IEnumerable<Activity>, IEnumerable<Activity>, bool> _checkAny;
+        private Func<IEnumerable<Activity>, IEnumerable<Activity>, bool> _checkAll;
         private ApplicationVersion _applicationVersion;
     }
 }
