@@ -37,8 +37,7 @@ namespace Brimerel.MIP.Platform.SharedComponents
                 throw new Exception("Security Identity is not supported by platform");
             }
 
-            var user = ((PlatformIdentity)platformPrincipal.Identity).User;
-            return user;
+            return ((PlatformIdentity)platformPrincipal.Identity).User;
         }
 
         public bool HasRightsForAny(params Activity[] activities)

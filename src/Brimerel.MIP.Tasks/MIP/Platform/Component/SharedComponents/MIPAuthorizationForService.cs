@@ -17,8 +17,7 @@ namespace Brimerel.MIP.Platform.SharedComponents
             {
                 case PlatformPrincipal _:
                 {
-                    var user = (Thread.CurrentPrincipal.Identity as PlatformIdentity).User;
-                    return user;
+                    return (Thread.CurrentPrincipal.Identity as PlatformIdentity).User;
                 }
                 case WindowsPrincipal _:
                 {
