@@ -73,8 +73,7 @@ namespace Brimerel.MIP.Platform.SharedComponents.Cache
         }
 
         public object Lock(string id){
-            var lockObject = new object();
-            return this._lockObjects.GetOrAdd(id, lockObject);
+            return this._lockObjects.GetOrAdd(id, new object());
         }
 
         protected abstract TCache InitCache();
