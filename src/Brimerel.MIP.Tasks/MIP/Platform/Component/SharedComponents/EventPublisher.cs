@@ -15,9 +15,9 @@ namespace Brimerel.MIP.Platform.SharedComponents
 
       public void Publish<TEvent>(TEvent eventToPublish) where TEvent : IEventPublisherEvent
       {
-        if (this.subjects.TryGetValue(typeof(TEvent), out var o))
+        if (this.subjects.TryGetValue(typeof(TEvent), out var subject))
         {
-          ((ISubject<TEvent>)o).OnNext(eventToPublish);
+          ((ISubject<TEvent>)subject).OnNext(eventToPublish);
         }
       }
     }
